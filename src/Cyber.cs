@@ -610,6 +610,7 @@ namespace Main
 			{
 				heroCHA.SetAnimation(200,210,1.0f,false);//上
 				hero.state=State.SHIELD;
+				hero.attack=-1;
 			}
 			else if(hero.state==State.SHIELD && keyC==KEY_RELEASE)
 			{
