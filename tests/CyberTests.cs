@@ -269,6 +269,7 @@ public class CyberTests : IDisposable
 	{
 		Play();
 		SetHero("level",3);
+		Set("stage",1);
 		HeroCHA.energy=1;
 		Enemy(50,100);
 		Run();
@@ -281,6 +282,7 @@ public class CyberTests : IDisposable
 		Assert.Equal(0,Screen);
 		Press(Keys.Z);
 		Assert.Equal(1,Screen);
+		Assert.Equal(0,(int)Get("stage"));
 		Assert.Equal(0,(int)Hero("level"));
 		Assert.Equal(100,HeroCHA.energy);
 		Assert.Equal(0,HeroCHA.rotate.X);
