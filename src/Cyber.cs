@@ -41,6 +41,7 @@ namespace Main
 		private CyberLibrary.Model drugMDL      = new CyberLibrary.Model();//傷薬
 		private CyberLibrary.Model ringMDL      = new CyberLibrary.Model();//指輪
 		private CyberLibrary.CyberSound sound   = null;//サウンド宣言
+		private Random random=new Random();//乱数
 		private Sprite  sprite=null;//スプライト
 		private Texture titleTEX=null,energyTEX=null,energy2TEX=null,theEndTEX=null,ringTEX=null,numberTEX=null;
 		private System.Drawing.Font   sysFont=null;//システムフォント
@@ -189,6 +190,7 @@ namespace Main
 			drugMDL.Dispose();
 			ringMDL.Dispose();
 			if(sound!=null) sound.Dispose();
+			if(sprite!=null) sprite.Dispose();
 			if(titleTEX!=null) titleTEX.Dispose(); if(energyTEX!=null) energyTEX.Dispose(); if(energy2TEX!=null) energy2TEX.Dispose();
 			if(theEndTEX!=null) theEndTEX.Dispose(); if(ringTEX!=null) ringTEX.Dispose(); if(numberTEX!=null) numberTEX.Dispose();
 			if(sysFont!=null) sysFont.Dispose();
@@ -344,8 +346,7 @@ namespace Main
 			Matrix attackPos;
 			Microsoft.DirectX.Direct3D.IntersectInformation inter;
 			Random rnd;
-			DateTime d=DateTime.Now;
-			rnd=new Random((int)d.Ticks);
+			rnd=random;
 			float sx,sy,sz,distance;
 			//変数初期化
 			if(IsScreenChanged()){ count=10; }//絵を出している間の変数の初期化用

@@ -90,7 +90,7 @@ namespace Microsoft.DirectX.Direct3D
 			}
 		}
 	}
-	public class Sprite
+	public class Sprite : IDisposable
 	{
 		private Device device;
 		private Graphics graphics;
@@ -115,6 +115,7 @@ namespace Microsoft.DirectX.Direct3D
 			graphics.ResetTransform();
 		}
 		public void End() { graphics.Dispose(); }
+		public void Dispose() {}
 	}
 	public class Font : IDisposable
 	{
