@@ -404,7 +404,7 @@ namespace Main
 					rotateF=Geometry.DegreeToRadian(cha.rotate.Y);
 					// The point 150 units in front of the enemy at height 60 is where its weapon
 					// lands.
-					attackPos=Matrix.Translation(0,60,(float)-150)*Matrix.RotationY(rotateF)*Matrix.Translation(v4);
+					attackPos=Matrix.Translation(0,60,-150)*Matrix.RotationY(rotateF)*Matrix.Translation(v4);
 					// Frames 59 to 61 are the hit window of the enemy attack animation (frames 48
 					// to 75).
 					if(hero.state!=State.THUNDER&&cha.frame>=59&&cha.frame<=61)//敵が攻撃受けたとき
@@ -440,7 +440,7 @@ namespace Main
 					else if(cha.frame>=75)
 						cha.SetAnimation(0,48,1.0f,true);
 					//敵攻撃処理
-					attackPos=Matrix.Translation(0,60,(float)-150)*Matrix.RotationY(Geometry.DegreeToRadian(heroCHA.rotate.Y))*Matrix.Translation(heroPos);
+					attackPos=Matrix.Translation(0,60,-150)*Matrix.RotationY(Geometry.DegreeToRadian(heroCHA.rotate.Y))*Matrix.Translation(heroPos);
 					bool hit=false;		
 					v2=thunderMDL.GetPos();
 					// Thunder hits any enemy within a 400-unit square around the bolt during
