@@ -345,8 +345,6 @@ namespace Main
 			Vector3 v1,v2,v3,v4,heroPos;
 			Matrix attackPos;
 			Microsoft.DirectX.Direct3D.IntersectInformation inter;
-			Random rnd;
-			rnd=random;
 			float sx,sy,sz,distance;
 			//変数初期化
 			if(IsScreenChanged()){ count=10; }//絵を出している間の変数の初期化用
@@ -435,7 +433,7 @@ namespace Main
 					}
 					// About a 1-in-150 chance per frame to start an attack, but only while the
 					// enemy is in its walk loop (frame 48 or below).
-					if(rnd.Next(150)==0&&cha.frame<=48)//攻撃の選択
+					if(random.Next(150)==0&&cha.frame<=48)//攻撃の選択
 						cha.SetAnimation(48,75,1.0f,false);
 					else if(cha.frame>=75)
 						cha.SetAnimation(0,48,1.0f,true);
@@ -477,7 +475,7 @@ namespace Main
 							{
 								// Experience is (type+1)*20 plus 0 to (type+1)*20-1. Example: type
 								// 2 gives 60 to 119.
-								hero.experience+=(cha.type+1)*20+rnd.Next((cha.type+1)*20);
+								hero.experience+=(cha.type+1)*20+random.Next((cha.type+1)*20);
 								// Killing the boss ends the game at once, before any level-up
 								// check.
 								if(cha.type==5)
@@ -489,12 +487,12 @@ namespace Main
 								{
 									sound.Play(levelUpWAV,false);
 									hero.level++;
-									heroCHA.maxEnergy+=10+rnd.Next(10);
+									heroCHA.maxEnergy+=10+random.Next(10);
 									// At 610 the energy bar ends at x = 15+610 = 625, inside the
 									// 640-wide window.
 									if(heroCHA.maxEnergy>610) heroCHA.maxEnergy=610;
-									hero.strength+=rnd.Next(2);
-									hero.guard-=((float)rnd.NextDouble()*0.01f);
+									hero.strength+=random.Next(2);
+									hero.guard-=((float)random.NextDouble()*0.01f);
 									if(hero.guard<0.1f) hero.guard=0.1f;
 								}
 								else
@@ -507,15 +505,15 @@ namespace Main
 									count=0;
 									drugMDL.transform=cha.transform;
 								}
-								else if(rnd.Next(8)==0)
+								else if(random.Next(8)==0)
 								{
 									ringMDL.transform=cha.transform;
 								}
-								else if(rnd.Next(20)==0)
+								else if(random.Next(20)==0)
 								{
 									swordMDL.transform=cha.transform;
 								}
-								else if(rnd.Next(20)==0)
+								else if(random.Next(20)==0)
 								{
 									armorMDL.transform=cha.transform;
 								}
@@ -523,7 +521,7 @@ namespace Main
 						}
 					}
 					//敵のAI
-					cha.rotate.Y+=(rnd.Next(1000)>=990?(float)((rnd.NextDouble()-rnd.NextDouble())*10):0);//ランダムに回転
+					cha.rotate.Y+=(random.Next(1000)>=990?(float)((random.NextDouble()-random.NextDouble())*10):0);//ランダムに回転
 					// Keeps the heading in 0 to 360 so the turn check and later sums stay in
 					// range.
 					if(cha.rotate.Y<0) cha.rotate.Y+=360;
@@ -559,7 +557,7 @@ namespace Main
 					}
 					else
 					{
-						cha.rotate.Y+=(rnd.Next(180)+90);
+						cha.rotate.Y+=(random.Next(180)+90);
 					}
 				}	
 			}
@@ -728,7 +726,7 @@ namespace Main
 			{
 				sound.Play(getWAV,false);
 				armorMDL.transform.Translate(10000,10000,10000);
-				hero.guard-=((float)rnd.NextDouble()*0.01f);
+				hero.guard-=((float)random.NextDouble()*0.01f);
 				if(hero.guard<0.1f) hero.guard=0.1f;
 			}
 			v1=drugMDL.GetPos();
