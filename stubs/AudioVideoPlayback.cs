@@ -7,13 +7,12 @@ namespace Microsoft.DirectX.AudioVideoPlayback
 {
 	public class Audio : IDisposable
 	{
-		public bool Playing;
 #pragma warning disable 67
 		public event EventHandler Ending;
 #pragma warning restore 67
 		public Audio(string fileName) { new FileStream(fileName,FileMode.Open,FileAccess.Read).Dispose(); }
-		public void Play() { Playing=true; }
-		public void Stop() { Playing=false; }
-		public void Dispose() { Playing=false; }
+		public void Play() {}
+		public void Stop() {}
+		public void Dispose() {}
 	}
 }
